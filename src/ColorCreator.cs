@@ -19,6 +19,11 @@ public class ColorCreator : MonoBehaviour {
     {
 
         createdColor = "@@@#" + ColorUtility.ToHtmlStringRGB(_BACKGROUND) + "@#" + ColorUtility.ToHtmlStringRGB(_GRADIENT.Evaluate(0f)) + "@#" + ColorUtility.ToHtmlStringRGB(_GRADIENT.Evaluate(1f));
+        if (saveColor)
+        {
+            saveColor = false;
+            System.IO.File.AppendAllText(Application.dataPath + "/Resources/Colors.txt", createdColor);
+        }
 
         for (int i = 0; i < cubes.Count; i++)
         {
