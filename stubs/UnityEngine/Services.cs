@@ -79,7 +79,11 @@ public static class Resources
         return prefabs.TryGetValue(path, out Object prefab) ? prefab : File.Exists(file) ? new TextAsset { text = File.ReadAllText(file) } : null;
     }
 
-    public static Object Load(string path, Type type) => type.IsInstanceOfType(Load(path)) ? Load(path) : null;
+    public static Object Load(string path, Type type)
+    {
+        Object found = Load(path);
+        return type.IsInstanceOfType(found) ? found : null;
+    }
 
     public static T Load<T>(string path) where T : Object => Load(path) as T;
 }
