@@ -376,19 +376,19 @@ public class GameController : MonoBehaviour
             {
                 if (UnityEngine.Random.Range(0f, 100f) <= chanceToBonus)
                 {
-                    var BonusCube = Instantiate(Resources.Load("BonusCube")) as GameObject;
+                    var bonusCube = Instantiate(Resources.Load("BonusCube")) as GameObject;
                                         
                     float xZforSpawn = UnityEngine.Random.Range(0f, 1.5f);
                     if (UnityEngine.Random.Range(0, 2) == 0)
                     {
-                        BonusCube.transform.position = new Vector3(xZforSpawn, lastCube.transform.position.y + 2, -xZforSpawn);
+                        bonusCube.transform.position = new Vector3(xZforSpawn, lastCube.transform.position.y + 2, -xZforSpawn);
                     }
                     else
                     {
-                        BonusCube.transform.position = new Vector3(-xZforSpawn, lastCube.transform.position.y + 2, xZforSpawn);
+                        bonusCube.transform.position = new Vector3(-xZforSpawn, lastCube.transform.position.y + 2, xZforSpawn);
                     }                                        
 
-                    BonusCube.GetComponent<BonusCube>().SetColors(gradients[selectedColor]);
+                    bonusCube.GetComponent<BonusCube>().SetColors(gradients[selectedColor]);
                 }
             }
 
@@ -399,13 +399,13 @@ public class GameController : MonoBehaviour
 
     public void RefreshOpenedCubes()
     {
-        string[] s = PlayerPrefs.GetString("Cubes").Split(',');
-        openedCubes = new GameObject[s.Length];
-        for (int i = 0; i < s.Length; i++)
+        string[] savedCubes = PlayerPrefs.GetString("Cubes").Split(',');
+        openedCubes = new GameObject[savedCubes.Length];
+        for (int i = 0; i < savedCubes.Length; i++)
         {
-            int intI;
-            int.TryParse(s[i],out intI);
-            openedCubes[i] = cubesModels[intI];
+            int cube;
+            int.TryParse(savedCubes[i],out cube);
+            openedCubes[i] = cubesModels[cube];
         }
     }
 
@@ -469,14 +469,14 @@ public class GameController : MonoBehaviour
         }
         int randomI = UnityEngine.Random.Range(0, mainCamera.transform.GetChild(1).childCount);
         mainCamera.transform.GetChild(1).GetChild(randomI).gameObject.SetActive(true);
-        ParticleSystem.MainModule sexmodel = mainCamera.transform.GetChild(1).GetChild(randomI).GetComponent<ParticleSystem>().main;
+        ParticleSystem.MainModule particlesMain = mainCamera.transform.GetChild(1).GetChild(randomI).GetComponent<ParticleSystem>().main;
         Color32 c1 = gradients[selectedColor].Evaluate(0);
         Color32 c2 = gradients[selectedColor].Evaluate(1);
-        float currentA = sexmodel.startColor.colorMin.a;
+        float currentA = particlesMain.startColor.colorMin.a;
         c1.a = (byte)(255 * currentA);
         c2.a = (byte)(255 * currentA);
         ParticleSystem.MinMaxGradient c = new ParticleSystem.MinMaxGradient(c1, c2);
-        sexmodel.startColor = c;
+        particlesMain.startColor = c;
         mainCamera.transform.GetChild(1).gameObject.SetActive(true);
 
         lastCube = GameObject.FindGameObjectWithTag("LastCube");
