@@ -11,8 +11,7 @@ public class BonusCube : MonoBehaviour {
     {
         GetComponent<ParticleSystem>().Stop();
         ParticleSystem.MainModule system = GetComponent<ParticleSystem>().main;
-        var _col = new ParticleSystem.MinMaxGradient(gradient.Evaluate(0f), gradient.Evaluate(1f));
-        system.startColor = _col;
+        system.startColor = new ParticleSystem.MinMaxGradient(gradient.Evaluate(0f), gradient.Evaluate(1f));
         GetComponent<ParticleSystem>().Play();
         foreach (var cube in myCubes)
         {
@@ -24,7 +23,7 @@ public class BonusCube : MonoBehaviour {
     private void OnTriggerEnter(Collider other)
     {
         GameController.Instance.AddToScore(1);
-        GameObject bonusCanvas = Instantiate(Resources.Load<GameObject>("Canvas (Bonus Cube)") as GameObject);
+        GameObject bonusCanvas = Instantiate(Resources.Load<GameObject>("Canvas (Bonus Cube)"));
         bonusCanvas.transform.GetChild(0).GetComponent<Text>().text = "+1";
         bonusCanvas.GetComponent<RectTransform>().anchoredPosition3D = this.transform.position;
         Destroy(this.gameObject);

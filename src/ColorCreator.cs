@@ -38,17 +38,13 @@ public class ColorCreator : MonoBehaviour {
 
         mainCamera.GetComponent<Camera>().backgroundColor = _BACKGROUND;
         //effects
-        var _newColor = (Color32)_GRADIENT.Evaluate(0f);
-        _newColor.a = 200;
-
         mainCamera.transform.GetChild(0).GetComponent<SpriteRenderer>().color = _GRADIENT.Evaluate(UnityEngine.Random.Range(0.45f, 0.55f));
 
         if (refresh)
         {
             mainCamera.transform.GetChild(1).gameObject.SetActive(false);
             ParticleSystem.MainModule system = mainCamera.transform.GetChild(1).GetComponent<ParticleSystem>().main;
-            var _col = new ParticleSystem.MinMaxGradient(_GRADIENT.Evaluate(0f), _GRADIENT.Evaluate(1f));
-            system.startColor = _col;
+            system.startColor = new ParticleSystem.MinMaxGradient(_GRADIENT.Evaluate(0f), _GRADIENT.Evaluate(1f));
             mainCamera.transform.GetChild(1).gameObject.SetActive(true);
         }
 

@@ -31,7 +31,7 @@ public class CubeChest : MonoBehaviour {
         string[] savedCubes = PlayerPrefs.GetString("Cubes").Split(',');
         for (int j = 0; j < savedCubes.Length; j++)
         {
-            int currCube = new int();
+            int currCube;
             int.TryParse(savedCubes[j], out currCube);
             myCubes.Add(currCube);
         }
@@ -78,7 +78,7 @@ public class CubeChest : MonoBehaviour {
         {
             if (GameController.Instance.SFX)
             {
-                var audio1 = Instantiate(Resources.Load<GameObject>("RandomizeSound"), transform.position, new Quaternion());
+                Instantiate(Resources.Load<GameObject>("RandomizeSound"), transform.position, new Quaternion());
             }
             transform.GetChild(0).GetChild(lastCube).gameObject.SetActive(false);
             if (i != times - 1)

@@ -475,8 +475,7 @@ public class GameController : MonoBehaviour
         float currentA = particlesMain.startColor.colorMin.a;
         c1.a = (byte)(255 * currentA);
         c2.a = (byte)(255 * currentA);
-        ParticleSystem.MinMaxGradient c = new ParticleSystem.MinMaxGradient(c1, c2);
-        particlesMain.startColor = c;
+        particlesMain.startColor = new ParticleSystem.MinMaxGradient(c1, c2);
         mainCamera.transform.GetChild(1).gameObject.SetActive(true);
 
         lastCube = GameObject.FindGameObjectWithTag("LastCube");
