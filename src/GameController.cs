@@ -412,7 +412,7 @@ public class GameController : MonoBehaviour
     public void RefreshGameField()
     {
         AllGameCubes = new List<GameObject>();
-        currentCubeModel = UnityEngine.Random.RandomRange(0, openedCubes.Length);
+        currentCubeModel = UnityEngine.Random.Range(0, openedCubes.Length);
         GameObject[] gameCubes = GameObject.FindGameObjectsWithTag("Game Cube");
         for(int i = gameCubes.Length - 1; i >= 0; i--)
         {

@@ -134,8 +134,6 @@ public static class Random
     // The upper end never comes.
     public static int Range(int min, int max) => max > min ? random.Next(min, max) : min;
 
-    public static int RandomRange(int min, int max) => Range(min, max);
-
     public static Color ColorHSV()
     {
         float hue = Range(0f, 1f), saturation = Range(0f, 1f), value = Range(0f, 1f);
